@@ -84,7 +84,7 @@ public class MovieBackgroundHolder : MonoBehaviour
             {
                 videoInfo = null;
             }
-            timeToPlay = videoInfo == null ? 0f : videoInfo.format.Duration;
+            TimeToPlay = videoInfo == null ? 0f : videoInfo.format.Duration;
 
             if(OnVideoChanged != null)
             {
