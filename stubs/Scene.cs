@@ -120,9 +120,12 @@ namespace UnityEngine
         public static void Step(float seconds)
         {
             List<MonoBehaviour> behaviours = Objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
-            foreach (MonoBehaviour behaviour in behaviours.Where(b => started.Add(b)))
+            foreach (MonoBehaviour behaviour in behaviours)
             {
-                Call(behaviour, "Start");
+                if (started.Add(behaviour))
+                {
+                    Call(behaviour, "Start");
+                }
             }
             foreach (MonoBehaviour behaviour in behaviours)
             {
@@ -130,9 +133,12 @@ namespace UnityEngine
             }
             List<IEnumerator> running = new List<IEnumerator>(Coroutines);
             Coroutines.Clear();
-            foreach (IEnumerator routine in running.Where(r => r.MoveNext()))
+            foreach (IEnumerator routine in running)
             {
-                Coroutines.Add(routine);
+                if (routine.MoveNext())
+                {
+                    Coroutines.Add(routine);
+                }
             }
             Time.time += seconds;
         }
