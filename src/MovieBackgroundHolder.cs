@@ -243,6 +243,7 @@ public class MovieBackgroundHolder : MonoBehaviour
             if (_videosLoaded == 1)
             {
                 _videosLoaded = 0;
+                r.material = TransparentVideo;
                 r.material.SetTexture("_MainTex", MovTexture);
                 r.material.SetTexture("_Mask", MovAlphaTexture);
                 r.material.SetFloat("_Transparency", 1f);
@@ -370,10 +371,15 @@ public class MovieBackgroundHolder : MonoBehaviour
             GetComponent<Renderer>().material.mainTexture = null;
             _videoLoaded = false;
             StartCoroutine(loadMovie());
-            // The alpha mask is only loaded in alpha mode and only when its file exists.
+            // The alpha mask is only loaded in alpha mode and only when its file exists; else an
+            // empty mask counts as its arrival.
             if (UsesAlpha && File.Exists(MovieAlphaPath))
             {
                 StartCoroutine(loadAlpha());
+            }
+            else if (UsesAlpha)
+            {
+                MovAlphaTexture = null;
             }
 
             if(File.Exists(MovieAudioPath))
@@ -395,14 +401,17 @@ public class MovieBackgroundHolder : MonoBehaviour
         }
         MovieTexture video = www.movie;
         MovTexture = video;
-        // Waits until the movie can play before showing it; a movie that never becomes ready keeps
-        // this loop running.
+        // Waits until the movie can play before showing it again; a movie that never becomes ready
+        // keeps this loop running. In alpha mode the assignment above is the movie's one arrival.
         while (!MovTexture.isReadyToPlay)
         {
             yield return new WaitForEndOfFrame();
         }
 
-        SetUseVideo();
+        if (!UsesAlpha)
+        {
+            SetUseVideo();
+        }
     }
 
     IEnumerator loadAlpha()
@@ -416,7 +425,7 @@ public class MovieBackgroundHolder : MonoBehaviour
         }
 
         MovieTexture video = www.movie;
-        MovAlphaTexture = video;
+        movAlphaTexture = video;
         
         SetUseVideo();
     }

@@ -110,7 +110,9 @@ public class JobTests
     {
         Scene scene = new Scene(true);
         string alpha = Clip("alpha.mov", "-vf", "format=argb", "-c:v", "qtrle");
+        Click(scene, "Image", Picture);
         Assert.Contains("| TransparentVideo texture Background.ogv mask Background_alpha.ogv alpha 1 at 0/0 scale 1/1 | movie playing audio none | total 999 |", Click(scene, "Video", alpha));
+        Assert.Contains("| TransparentVideo texture Background.ogv mask - alpha 1 ", Click(scene, "Video", ToneClip()));
         Assert.Contains("| TransparentVideo texture - mask - alpha 0 ", scene.Do("click Restore"));
     }
 
