@@ -366,10 +366,11 @@ public class MovieBackgroundHolder : MonoBehaviour
 
         if (File.Exists(MoviePath))
         {
-            // Clearing the old texture and flag keeps play, pause and stop from acting on the
-            // previous movie while the new one loads.
+            // Clearing the old texture, flag and still image keeps play, pause, stop and loop timing
+            // from acting on the previous media while the new movie loads.
             GetComponent<Renderer>().material.mainTexture = null;
             _videoLoaded = false;
+            DefTexture = null;
             StartCoroutine(loadMovie());
             // The alpha mask is only loaded in alpha mode and only when its file exists; else an
             // empty mask counts as its arrival.
@@ -489,7 +490,9 @@ public class MovieBackgroundHolder : MonoBehaviour
             }
         }
 
-        // The start time is set even when nothing plays; Update uses it to time loops.
+        // The start time and last loop are reset even when nothing plays; Update uses them to time
+        // loops.
+        lastLoop = 0;
         timeOfStartPlay = Time.time;
     }
 

@@ -120,6 +120,7 @@ public class JobTests
     public void PlaybackPausesStopsAndLoops()
     {
         Scene scene = new Scene(false);
+        Click(scene, "Image", Picture);
         Click(scene, "Video", ToneClip());
         scene.Do("loops 2");
         Assert.Contains("| movie playing audio playing | total 2 |", scene.Do("wait 1.2"));
@@ -131,6 +132,10 @@ public class JobTests
         scene.Do("loops 0");
         scene.Do("click Play");
         Assert.Contains("| movie playing audio playing | total 999 |", scene.Do("wait 3"));
+        scene.Do("click Pause");
+        scene.Do("click Play");
+        scene.Do("click Pause");
+        Assert.Contains("| movie playing audio playing |", scene.Do("wait 1"));
     }
 
     [Fact]
