@@ -366,11 +366,13 @@ public class MovieBackgroundHolder : MonoBehaviour
 
         if (File.Exists(MoviePath))
         {
-            // Clearing the old texture, flag and still image keeps play, pause, stop and loop timing
-            // from acting on the previous media while the new movie loads.
+            // Clearing the old texture, flag, still image and audio keeps play, pause, stop and loop
+            // timing from acting on the previous media while the new movie loads.
             GetComponent<Renderer>().material.mainTexture = null;
             _videoLoaded = false;
             DefTexture = null;
+            Destroy(audioSource);
+            audioSource = null;
             StartCoroutine(loadMovie());
             // The alpha mask is only loaded in alpha mode and only when its file exists; else an
             // empty mask counts as its arrival.
