@@ -52,7 +52,7 @@ public class MovieBackgroundHolder : MonoBehaviour
     private float timeOfStartPlay;
     private float loopCount;
     private float lastLoop;
-    private float palyedTime;
+    private float playedTime;
 
     public float MovieDuration
     {
@@ -570,14 +570,14 @@ public class MovieBackgroundHolder : MonoBehaviour
         }
     }
 
-    internal void EnableSettingsControls(bool v)
+    internal void EnableSettingsControls(bool enable)
     {
-        settingsController.EnableControls(v);
+        settingsController.EnableControls(enable);
     }
 
     void Update()
     {
-        palyedTime = 0;
+        playedTime = 0;
         // Loop timing applies only to movies; a shown still texture turns it off.
         if (timeOfStartPlay > 0 && defTexture == null)
         {
@@ -616,7 +616,7 @@ public class MovieBackgroundHolder : MonoBehaviour
                 lastLoop = loopMultiplier;
                 RePlay();
             }
-            palyedTime = playingTime;
+            playedTime = playingTime;
 
         }
     }
