@@ -59,9 +59,7 @@ public class MovieBackgroundHolder : MonoBehaviour
         get
         {
             // Zero when no probe info is present, so callers must not divide by this unchecked.
-            float duration = videoInfo == null ? 0f : videoInfo.format.Duration;
-
-            return duration;
+            return videoInfo == null ? 0f : videoInfo.format.Duration;
         }
     }
 
@@ -153,9 +151,7 @@ public class MovieBackgroundHolder : MonoBehaviour
         {
             // With no loop count set, 999 plays stand in for endless looping, e.g. a 4 s clip
             // gives 3996 s.
-            float duration = TimeToPlay * (LoopCount > 0 ? LoopCount : 999);
-
-            return duration;
+            return TimeToPlay * (LoopCount > 0 ? LoopCount : 999);
         }
     }
 
@@ -348,12 +344,9 @@ public class MovieBackgroundHolder : MonoBehaviour
 
     private string FormatPath(string path)
     {
-        string formattedPath = string.Empty;
         // Local paths are turned into file URLs so WWW can load them; escape sequences in the path
         // are decoded.
-        formattedPath = WWW.UnEscapeURL("file:///" + path);
-
-        return formattedPath;
+        return WWW.UnEscapeURL("file:///" + path);
     }
 
     public void OpenVideoFile(string path, string alpha_path, string audio_path)
@@ -402,8 +395,7 @@ public class MovieBackgroundHolder : MonoBehaviour
             Debug.LogError(www.error);
             yield break; // stop the coroutine here
         }
-        MovieTexture video = www.movie;
-        MovTexture = video;
+        MovTexture = www.movie;
         // Waits until the movie can play before showing it again; a movie that never becomes ready
         // keeps this loop running. In alpha mode the assignment above is the movie's one arrival.
         while (!MovTexture.isReadyToPlay)
@@ -427,8 +419,7 @@ public class MovieBackgroundHolder : MonoBehaviour
             yield break; // stop the coroutine here
         }
 
-        MovieTexture video = www.movie;
-        movAlphaTexture = video;
+        movAlphaTexture = www.movie;
         
         SetUseVideo();
     }
